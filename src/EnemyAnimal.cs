@@ -67,9 +67,7 @@ public class EnemyAnimal : MonoBehaviour {
 
 	void Start () {
 	
-		// As with the other animals, the last waypoint is never chosen because the integer max is
-		// exclusive.
-		NextWP = Random.Range(0, WayPoints.Length-1);
+		NextWP = Random.Range(0, WayPoints.Length);
 	}
 	
 
@@ -105,9 +103,8 @@ public class EnemyAnimal : MonoBehaviour {
 			GetComponent<Animation> ().Play (NomeAnimazioneWalk, PlayMode.StopAll);
 			
 		} else {
-			int newWP = Random.Range(0, WayPoints.Length-1);
-			// Loops forever when fewer than 3 waypoints leave only the current index available.
-			while(newWP == NextWP){newWP = Random.Range(0, WayPoints.Length-1);}
+			int newWP = Random.Range(0, WayPoints.Length);
+			while(newWP == NextWP){newWP = Random.Range(0, WayPoints.Length);}
 			NextWP = newWP;
 		}
 	}

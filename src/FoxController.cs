@@ -40,8 +40,7 @@ public class FoxController : MonoBehaviour {
     void Start()
     {
 
-        // Exclusive integer max: the last waypoint is never a target.
-        NextWP = Random.Range(0, WayPoints.Length - 1);
+        NextWP = Random.Range(0, WayPoints.Length);
     }
 
     void Update()
@@ -134,12 +133,10 @@ public class FoxController : MonoBehaviour {
 
         else
         {
-            // Never terminates with fewer than 3 waypoints, since only one index can then be
-            // drawn.
-            int newWP = Random.Range(0, WayPoints.Length - 1);
+            int newWP = Random.Range(0, WayPoints.Length);
             while (newWP == NextWP)
             {
-                newWP = Random.Range(0, WayPoints.Length - 1);
+                newWP = Random.Range(0, WayPoints.Length);
             }
 
             NextWP = newWP;
@@ -161,10 +158,10 @@ public class FoxController : MonoBehaviour {
 
         else
         {
-            int newWP = Random.Range(0, WayPoints.Length - 1);
+            int newWP = Random.Range(0, WayPoints.Length);
             while (newWP == NextWP)
             {
-                newWP = Random.Range(0, WayPoints.Length - 1);
+                newWP = Random.Range(0, WayPoints.Length);
             }
 
             NextWP = newWP;

@@ -30,9 +30,7 @@ public class RabbitController : MonoBehaviour {
     void Start()
     {
 
-        // Integer Random.Range excludes the max, so the last waypoint is never picked; with 3
-        // waypoints only 0 and 1 occur.
-        NextWP = Random.Range(0, WayPoints.Length - 1);
+        NextWP = Random.Range(0, WayPoints.Length);
     }
 
     void Update()
@@ -114,12 +112,10 @@ public class RabbitController : MonoBehaviour {
 
         else
         { 
-            // With fewer than 3 waypoints only index 0 can be drawn, so if NextWP is 0 this loop
-            // never ends.
-            int newWP = Random.Range(0, WayPoints.Length - 1);
+            int newWP = Random.Range(0, WayPoints.Length);
             while (newWP == NextWP)
             {
-                newWP = Random.Range(0, WayPoints.Length - 1);
+                newWP = Random.Range(0, WayPoints.Length);
             }
 
             NextWP = newWP;
@@ -146,10 +142,10 @@ public class RabbitController : MonoBehaviour {
 
         else
         {
-            int newWP = Random.Range(0, WayPoints.Length - 1);
+            int newWP = Random.Range(0, WayPoints.Length);
             while (newWP == NextWP)
             {
-                newWP = Random.Range(0, WayPoints.Length - 1);
+                newWP = Random.Range(0, WayPoints.Length);
             }
 
             NextWP = newWP;
