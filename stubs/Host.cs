@@ -34,7 +34,7 @@ namespace UnityEngine
             loading = true;
             try { scenes[name](); }
             finally { loading = false; }
-            foreach (GameObject o in objects.Where(o => o.activeInHierarchy).ToList()) Activate(o);
+            foreach (GameObject o in Objects.ToList()) Activate(o);
         }
 
         // Runs one frame of the given step; says whether a scene was loaded at its end.
@@ -50,7 +50,7 @@ namespace UnityEngine
                 c.started = true;
                 Call(c, "Start");
             }
-            foreach (Component c in live.Where(c => Live().Contains(c))) Call(c, "Update");
+            foreach (Component c in live.Where(IsLive)) Call(c, "Update");
             foreach (Camera camera in Live().OfType<Camera>().ToList())
             {
                 Camera.current = camera;
@@ -64,10 +64,11 @@ namespace UnityEngine
             return name != null;
         }
 
-        static IEnumerable<Component> Live()
-        {
-            return Objects.SelectMany(o => o.components).Where(c => (c as Behaviour)?.enabled != false);
-        }
+        static IEnumerable<Component> Live() { return objects.SelectMany(o => o.components).Where(IsLive); }
+
+        static bool IsLive(Component c) { return c.gameObject.activeInHierarchy && Enabled(c); }
+
+        static bool Enabled(Component c) { return (c as Behaviour)?.enabled != false; }
 
         internal static void Activate(GameObject o) { foreach (Component c in o.components.ToList()) Wake(c); }
 
@@ -78,12 +79,12 @@ namespace UnityEngine
                 c.awake = true;
                 Call(c, "Awake");
             }
-            if ((c as Behaviour)?.enabled != false) Call(c, "OnEnable");
+            if (Enabled(c)) Call(c, "OnEnable");
         }
 
         internal static void Deactivate(GameObject o)
         {
-            foreach (Component c in o.components.Where(c => c.awake && (c as Behaviour)?.enabled != false).ToList()) Call(c, "OnDisable");
+            foreach (Component c in o.components.Where(c => c.awake && Enabled(c)).ToList()) Call(c, "OnDisable");
         }
 
         // OnDisable runs on all that leave before any is gone, so each can still reach the others.
