@@ -104,7 +104,7 @@ public class EnemyAnimal : MonoBehaviour {
 			
 		} else {
 			int newWP = Random.Range(0, WayPoints.Length);
-			while(newWP == NextWP){newWP = Random.Range(0, WayPoints.Length);}
+			while(newWP == NextWP && WayPoints.Length > 1){newWP = Random.Range(0, WayPoints.Length);}
 			NextWP = newWP;
 		}
 	}
@@ -168,13 +168,11 @@ public class EnemyAnimal : MonoBehaviour {
 
 		if (Health <= 0) {
 			Instantiate (Ragdoll, RagdollPoint.position, RagdollPoint.rotation);
-			// Destroy takes effect at the end of the frame, so the component still exists for the
-			// sound calls below.
+			// The animal's AudioSource goes with it at the end of the frame, so the death sound
+			// plays at its place from an object of its own.
 			Destroy(gameObject);
 
-			GetComponent<AudioSource>().clip = DeadSound;
-			GetComponent<AudioSource>().volume = 1f;
-			GetComponent<AudioSource>().Play();
+			AudioSource.PlayClipAtPoint(DeadSound, transform.position, 1f);
 		}
 	}
 	

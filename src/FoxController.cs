@@ -134,7 +134,7 @@ public class FoxController : MonoBehaviour {
         else
         {
             int newWP = Random.Range(0, WayPoints.Length);
-            while (newWP == NextWP)
+            while (newWP == NextWP && WayPoints.Length > 1)
             {
                 newWP = Random.Range(0, WayPoints.Length);
             }
@@ -159,7 +159,7 @@ public class FoxController : MonoBehaviour {
         else
         {
             int newWP = Random.Range(0, WayPoints.Length);
-            while (newWP == NextWP)
+            while (newWP == NextWP && WayPoints.Length > 1)
             {
                 newWP = Random.Range(0, WayPoints.Length);
             }

@@ -113,7 +113,7 @@ public class RabbitController : MonoBehaviour {
         else
         { 
             int newWP = Random.Range(0, WayPoints.Length);
-            while (newWP == NextWP)
+            while (newWP == NextWP && WayPoints.Length > 1)
             {
                 newWP = Random.Range(0, WayPoints.Length);
             }
@@ -143,7 +143,7 @@ public class RabbitController : MonoBehaviour {
         else
         {
             int newWP = Random.Range(0, WayPoints.Length);
-            while (newWP == NextWP)
+            while (newWP == NextWP && WayPoints.Length > 1)
             {
                 newWP = Random.Range(0, WayPoints.Length);
             }

@@ -283,6 +283,22 @@ namespace UnityEngine
             playing = clip;
             end = Time.time + clip.length;
         }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+            GameObject o = new GameObject("One shot audio");
+            o.transform.position = position;
+            AudioSource source = o.AddComponent<OneShotAudio>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+        }
+    }
+
+    // Leaves once its clip has played, as the object of PlayClipAtPoint does.
+    class OneShotAudio : AudioSource
+    {
+        void Update() { if (!isPlaying) Object.Destroy(gameObject); }
     }
 
     public enum PlayMode { StopAll }

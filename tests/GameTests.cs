@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using evlero.Minimap;
 using UnityEngine;
 using UnityEngine.AI;
@@ -114,7 +115,7 @@ public class GameTests
         Assert.Equal(100, Manager.Life);
 
         Place("Bear", 0, -31.5f);
-        Game.Run("wait 1");
+        Game.Run("wait 1.1");
         Assert.InRange(Manager.Life, 86, 90);
         Assert.Equal(Manager.Life, Get<Slider>("HealthBar").value);
 
@@ -179,6 +180,9 @@ public class GameTests
         Game.Run("hit Bear");
         Assert.False(bear);
         Assert.Equal(point.ToString(), GameObject.Find("BearRagdoll(Clone)").transform.position.ToString());
+        AudioSource dead = Get<AudioSource>("One shot audio");
+        Assert.True(dead.isPlaying);
+        Assert.Equal("Dead", dead.clip.name);
     }
 
     [Fact]
@@ -308,5 +312,40 @@ public class GameTests
             reached = Vector3.Distance(bear.transform.position, bear.WayPoints[2].position) < bear.DistanzaWP;
         }
         Assert.True(reached);
+    }
+
+    // Puts the animal on the first of its count waypoints, 5 apart.
+    static Transform[] Stand(string name, float x, float z, int count)
+    {
+        Place(name, x, z);
+        return Enumerable.Range(0, count).Select(i => { Transform w = new GameObject("WayPoint").transform; w.position = new Vector3(x + 5 * i, 0, z); return w; }).ToArray();
+    }
+
+    static void FrameEnds() { Assert.True(Task.Run(() => Game.Run("wait 0.1")).Wait(5000), "the frame never ended"); }
+
+    // Near the player the rabbit and the fox run, away from all the three walk; each picks another
+    // waypoint where there is one.
+    [Fact]
+    public void AnimalsOnTheFirstOfOneOrTwoWaypointsGoOn()
+    {
+        foreach (int count in new[] { 1, 2 })
+        {
+            Forest();
+            RabbitController rabbit = Get<RabbitController>("Rabbit1");
+            FoxController fox = Get<FoxController>("Fox");
+            EnemyAnimal bear = Get<EnemyAnimal>("Bear");
+            rabbit.WayPoints = Stand("Rabbit1", 0, -25, count);
+            fox.WayPoints = Stand("Fox", 3, -25, count);
+            rabbit.NextWP = fox.NextWP = 0;
+            FrameEnds();
+            Assert.Equal(new[] { count - 1, count - 1 }, new[] { rabbit.NextWP, fox.NextWP });
+
+            rabbit.WayPoints = Stand("Rabbit1", 60, 60, count);
+            fox.WayPoints = Stand("Fox", 60, 30, count);
+            bear.WayPoints = Stand("Bear", -60, 60, count);
+            rabbit.NextWP = fox.NextWP = bear.NextWP = 0;
+            FrameEnds();
+            Assert.Equal(new[] { count - 1, count - 1, count - 1 }, new[] { rabbit.NextWP, fox.NextWP, bear.NextWP });
+        }
     }
 }

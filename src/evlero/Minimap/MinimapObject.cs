@@ -4,6 +4,7 @@ namespace evlero.Minimap
 {
     public class MinimapObject : MonoBehaviour
     {
+        [System.Serializable]
         public class Config
         {
             public Sprite icon;
