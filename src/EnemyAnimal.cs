@@ -128,7 +128,6 @@ public class EnemyAnimal : MonoBehaviour {
 			GetComponent<Animation> ().Play (NomeAnimazioneAttacco, PlayMode.StopAll);
 			
 			RaycastHit hit;
-			hit = new RaycastHit();
 			
 			Vector3 rayOrigin = RayPoint.position;
 			Vector3 rayDirection = transform.TransformDirection(Vector3.forward);
