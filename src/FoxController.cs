@@ -186,7 +186,8 @@ public class FoxController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Private and not called in this class; it also needs a MinimapObject on the same GameObject.
+    /// Private: reached by SendMessage("SetDamage") from the player's weapon. It also needs a
+    /// MinimapObject on the same GameObject.
     /// </summary>
     void SetDamage()
     {
