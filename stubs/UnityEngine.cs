@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's scripting API (namespace UnityEngine): only the members that the
-// game's scripts and the example call, doing the plain work that the jobs rely on. Not Unity's code.
+// game's scripts and the example call, doing the plain work that the game relies on. Not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
